@@ -173,8 +173,8 @@ namespace galdafen.Logging
                     Filter.MinimumLevel = level;
                 }
 
-                // Only the six keys tested here change settings; any other key in the file has no
-                // effect in this method.
+                // The six keys tested here and the CategoryLogLevel:<name> lines change settings;
+                // any other key in the file has no effect in this method.
                 if (config.TryGetValue("EnableConsoleLogging", out string consoleStr) &&
                     bool.TryParse(consoleStr, out bool console))
                 {
@@ -203,6 +203,15 @@ namespace galdafen.Logging
                     bool.TryParse(categoriesStr, out bool categories))
                 {
                     IncludeCategories = categories;
+                }
+
+                foreach (var kvp in config)
+                {
+                    if (kvp.Key.StartsWith("CategoryLogLevel:", StringComparison.OrdinalIgnoreCase) &&
+                        Enum.TryParse(kvp.Value, true, out LogLevel categoryLevel))
+                    {
+                        SetCategoryLogLevel(kvp.Key.Substring("CategoryLogLevel:".Length), categoryLevel);
+                    }
                 }
 
                 // True means the file was read, even if none of its keys were recognised or

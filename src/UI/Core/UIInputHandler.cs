@@ -300,13 +300,14 @@ namespace galdafen.UI.Core
 
         public override int GetHashCode()
         {
-            // Starts at 17, then folds in the key and each modifier in array order, multiplying by
-            // 23 before each addition.
+            // Starts at 17 and folds in the key, multiplying by 23 before the addition. The
+            // modifiers are then added without a multiplier, so their order does not change the
+            // hash, as Equals ignores it.
             int hash = 17;
             hash = hash * 23 + Key.GetHashCode();
             foreach (var modifier in Modifiers)
             {
-                hash = hash * 23 + modifier.GetHashCode();
+                hash += modifier.GetHashCode();
             }
             return hash;
         }

@@ -84,6 +84,11 @@ namespace galdafen.UI.Core
         /// </summary>
         private Vector2 _resizeStartSize;
 
+        /// <summary>
+        /// The position of the window when resize started
+        /// </summary>
+        private Vector2 _resizeStartWindowPos;
+
         // Window specific size constraints
         protected Vector2 MinSize { get; set; } = new Vector2(200, 150);
         /// <summary>
@@ -672,9 +677,9 @@ namespace galdafen.UI.Core
                 {
                     // Start resize operation
                     IsResizing = true;
-                    // Mode, start point and start size are captured together. Update reads all
-                    // three on every call until the button is released, and ApplyResizing derives
-                    // every new size and position from them.
+                    // Mode, start point, start size and start position are captured together.
+                    // Update reads them on every call until the button is released, and
+                    // ApplyResizing derives every new size and position from them.
                     _currentResizeMode = mode;
                     // The start point comes from Input.mousePosition with y flipped, not from the
                     // event's window-local mousePosition, because Update compares it with
@@ -682,6 +687,7 @@ namespace galdafen.UI.Core
                     // window's position on screen.
                     _resizeStartPos = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
                     _resizeStartSize = new Vector2(WindowRect.width, WindowRect.height);
+                    _resizeStartWindowPos = new Vector2(WindowRect.x, WindowRect.y);
                     
                     // Consume the event
                     currentEvent.Use();
@@ -905,10 +911,10 @@ namespace galdafen.UI.Core
                     // For modes that move the left side, dragging left (negative delta.x) widens
                     // the window. A start width of 300 with delta.x = -50 gives 350, and delta.x =
                     // 150 would give 150, which clamps to 200 with the defaults. x is then set to
-                    // the press x plus the start width minus the new width, so x and width change
-                    // together.
+                    // the window's x when the resize began plus the start width minus the new
+                    // width, so the right edge stays where it was.
                     newWidth = Mathf.Clamp(_resizeStartSize.x - delta.x, MinSize.x, MaxSize.x);
-                    newX = _resizeStartPos.x + _resizeStartSize.x - newWidth;
+                    newX = _resizeStartWindowPos.x + _resizeStartSize.x - newWidth;
                     break;
                     
                 case ResizeMode.Right:
@@ -928,10 +934,10 @@ namespace galdafen.UI.Core
                 case ResizeMode.TopRight:
                     // Top-side modes mirror the left ones on the vertical axis. Because y is
                     // top-down, moving the mouse up 30 px gives delta.y = -30, which turns a start
-                    // height of 200 into 230. y is set to the press y plus the start height minus
-                    // the new height.
+                    // height of 200 into 230. y is set to the window's y when the resize began
+                    // plus the start height minus the new height, so the bottom edge stays put.
                     newHeight = Mathf.Clamp(_resizeStartSize.y - delta.y, MinSize.y, MaxSize.y);
-                    newY = _resizeStartPos.y + _resizeStartSize.y - newHeight;
+                    newY = _resizeStartWindowPos.y + _resizeStartSize.y - newHeight;
                     break;
                     
                 case ResizeMode.Bottom:
