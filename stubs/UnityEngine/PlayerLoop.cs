@@ -106,11 +106,16 @@ namespace UnityEngine
             return record.ToString();
         }
 
-        /// <summary>Destroys every GameObject, so that each component's OnDestroy runs.</summary>
+        /// <summary>
+        /// Destroys every GameObject, so that each component's OnDestroy runs, and lets go of the
+        /// keyboard focus and the mouse button.
+        /// </summary>
         public static void Quit()
         {
             foreach (var gameObject in GameObject.All.ToArray())
                 Object.Destroy(gameObject);
+            GUI.FocusedControl = null;
+            _mouseHeld = false;
         }
 
         private static void MouseEvent(EventType type, float x, float y)
