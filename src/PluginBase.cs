@@ -52,7 +52,6 @@ namespace galdafen
 
             // Hidden at start, so the first press of the toggle key opens the menu.
             uiManager.SetVisibility(false);
-            Logger.LogInfo("dorvolin v1.0.0 loaded");
         }
 
         void OnDestroy()
