@@ -35,8 +35,10 @@ namespace galdafen.Tests
                     net.Warning("quiet warning");
                     LogManager.SetCategoryMinimumLogLevel("Late", LogLevel.Fatal);
                     Assert.Equal(LogLevel.Fatal, LogManager.GetLogger("Late").MinimumLogLevel);
-                    LogManager.SetGlobalMinimumLogLevel(LogLevel.Debug);
+                    LogManager.SetGlobalMinimumLogLevel(LogLevel.Trace);
                     net.Debug("loud debug");
+                    net.Log(LogLevel.Trace, "fine trace");
+                    net.Log(LogLevel.None, "");
                     LogManager.FlushAll();
                 }
                 finally
@@ -49,6 +51,8 @@ namespace galdafen.Tests
                 Assert.Contains("[Info   :test] INFO    [Net]: shown info", log);
                 Assert.Contains("[Error  :test] ERROR   [Net]: failed | Exception: bad state", log);
                 Assert.Contains("[Debug  :test] DEBUG   [Net]: loud debug", log);
+                Assert.Contains("[Debug  :test] [TRACE] TRACE   [Net]: fine trace", log);
+                Assert.DoesNotContain("[Message", log);
                 Assert.DoesNotContain("hidden debug", log);
                 Assert.DoesNotContain("quiet warning", log);
                 Assert.Throws<InvalidOperationException>(() => LogManager.GetLogger("Net"));
