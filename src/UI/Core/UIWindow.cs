@@ -5,9 +5,9 @@
  * OnHide hook. On each call, Draw hands WindowRect to GUILayout.Window. Its callback handles the
  * toggle key, the title bar, the content and title-bar dragging, and Draw then draws the handles
  * of resizable windows inside a group placed at WindowRect. A left press on a handle records the
- * resize mode, start point, start size and start position, and each later call to Update recomputes WindowRect
- * from the mouse until the button is released, so resizing needs both Draw and Update to be
- * called. Handle and cursor textures are generated on first use and cached in fields.
+ * resize mode, start point, start size and start position, and each later call to Update
+ * recomputes WindowRect from the mouse until the button is released, so resizing needs both Draw
+ * and Update to be called. Handle and cursor textures are generated on first use and cached in fields.
  */
 using System;
 using System.Collections.Generic;
