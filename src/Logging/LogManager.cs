@@ -319,8 +319,14 @@ namespace galdafen.Logging
                     // these lines are skipped and the system stays marked initialized.
                     _initialized = false;
                     _defaultLogger = null;
-                    _typeLoggers.Clear();
-                    _categoryLoggers.Clear();
+                    lock (_typeLoggers)
+                    {
+                        _typeLoggers.Clear();
+                    }
+                    lock (_categoryLoggers)
+                    {
+                        _categoryLoggers.Clear();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -97,5 +97,11 @@ namespace UnityEngine
         public GUIStyle label = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(),
             textArea = new GUIStyle(), window = new GUIStyle(), box = new GUIStyle(), toggle = new GUIStyle(),
             horizontalSlider = new GUIStyle(), horizontalSliderThumb = new GUIStyle();
+
+        /// <summary>Gives the toggle a box image, as the built-in skin does.</summary>
+        public GUISkin()
+        {
+            toggle.normal.background = new Texture2D(2, 2);
+        }
     }
 }

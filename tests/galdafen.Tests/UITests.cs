@@ -82,6 +82,8 @@ namespace galdafen.Tests
             using (new ConsoleCapture())
             {
                 var manager = new GameObject("ui").AddComponent<UIManager>();
+                new GameObject("copy").AddComponent<UIManager>();
+                Assert.Same(manager, UIManager.Instance);
                 var search = new SearchWindow();
                 manager.RegisterWindow(search);
                 Assert.Null(manager.GetWindow("SearchWindow"));
@@ -226,6 +228,12 @@ namespace galdafen.Tests
                 Assert.Equal(button.hover.textColor, error.hover.textColor);
                 Assert.Equal(Color.yellow, UIStyles.CreateWarningStyle(button).normal.textColor);
                 Assert.Equal(Color.gray, UIStyles.Disabled(UIStyles.Header).normal.textColor);
+
+                GUIStyle window = UIStyles.Window;
+                GUIStyle toggle = UIStyles.Toggle;
+                UIStyles.Cleanup();
+                Assert.True(window.onNormal.background == null);
+                Assert.False(toggle.normal.background == null);
             }
             finally
             {

@@ -380,6 +380,11 @@ namespace galdafen.UI.Core
         /// </summary>
         void OnDestroy()
         {
+            // A copy that Awake removed as a duplicate set nothing up, so it leaves the live
+            // manager's reference and the shared checkbox textures alone.
+            if (_instance != this)
+                return;
+
             try
             {
                 // Textures are released first, then every registered window is disposed, and only

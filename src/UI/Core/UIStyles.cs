@@ -3,10 +3,11 @@
  * cached in private static fields and given dark solid-color backgrounds from MakeTexture. Others
  * are rebuilt on every read from GUI.skin and the current UITheme font size and text color. Helper
  * methods copy a given style and recolor its text for success, error, warning or disabled states.
- * Cleanup walks the cached fields by reflection and destroys the background textures they
- * reference.
+ * Cleanup walks the cached fields by reflection and destroys the background textures that
+ * MakeTexture made for them; textures copied from the skin stay.
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace galdafen.UI.Core
@@ -39,6 +40,11 @@ namespace galdafen.UI.Core
         
         private static GUIStyle _valueField;
         private static GUIStyle _rangeLabel;
+
+        /// <summary>
+        /// Every texture MakeTexture created; Cleanup destroys only these.
+        /// </summary>
+        private static readonly HashSet<Texture2D> _madeTextures = new HashSet<Texture2D>();
 
         public static GUIStyle Window
         {
@@ -367,6 +373,7 @@ namespace galdafen.UI.Core
             // Apply uploads the pixels set above to the GPU; until it runs, the texture does not
             // show them.
             texture.Apply();
+            _madeTextures.Add(texture);
             return texture;
         }
 
@@ -382,10 +389,11 @@ namespace galdafen.UI.Core
                     // Caches that were never built are still null and are skipped.
                     if (style != null)
                     {
-                        if (style.normal.background != null) UnityEngine.Object.Destroy(style.normal.background);
-                        if (style.hover.background != null) UnityEngine.Object.Destroy(style.hover.background);
-                        if (style.active.background != null) UnityEngine.Object.Destroy(style.active.background);
-                        if (style.focused.background != null) UnityEngine.Object.Destroy(style.focused.background);
+                        if (_madeTextures.Contains(style.normal.background)) UnityEngine.Object.Destroy(style.normal.background);
+                        if (_madeTextures.Contains(style.onNormal.background)) UnityEngine.Object.Destroy(style.onNormal.background);
+                        if (_madeTextures.Contains(style.hover.background)) UnityEngine.Object.Destroy(style.hover.background);
+                        if (_madeTextures.Contains(style.active.background)) UnityEngine.Object.Destroy(style.active.background);
+                        if (_madeTextures.Contains(style.focused.background)) UnityEngine.Object.Destroy(style.focused.background);
                     }
                 }
             }
