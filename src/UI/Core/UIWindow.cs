@@ -104,8 +104,7 @@ namespace galdafen.UI.Core
         /// <summary>
         /// Corner zones are ResizeHandleSize square and edge strips are ResizeEdgeThickness deep.
         /// Edge strips run between the corners, so on a 300-wide window the top strip spans x = 12
-        /// to 288. CreateResizeTexture hard-codes a 12×12 buffer, so a change to ResizeHandleSize
-        /// must be made there too.
+        /// to 288.
         /// </summary>
         private const int ResizeEdgeThickness = 8;
 
@@ -710,24 +709,22 @@ namespace galdafen.UI.Core
                 // example, (4,5) is lit because 9 % 3 == 0, and (3,3) is not because 6 is not
                 // greater than 6.
                 _resizeTexture = new Texture2D(ResizeHandleSize, ResizeHandleSize);
-                // The 144, the loop bounds of 12 and the row stride of 12 must equal
-                // ResizeHandleSize squared and ResizeHandleSize, because SetPixels expects exactly
-                // width × height entries.
-                Color[] pixels = new Color[144]; // 12x12
+                // SetPixels expects exactly width × height entries.
+                Color[] pixels = new Color[ResizeHandleSize * ResizeHandleSize];
                 
                 // Fill with a pattern
-                for (int y = 0; y < 12; y++)
+                for (int y = 0; y < ResizeHandleSize; y++)
                 {
-                    for (int x = 0; x < 12; x++)
+                    for (int x = 0; x < ResizeHandleSize; x++)
                     {
                         // Draw diagonal lines
                         if ((x + y) % 3 == 0 && x + y > 6)
                         {
-                            pixels[y * 12 + x] = new Color(1f, 1f, 1f, 0.7f);
+                            pixels[y * ResizeHandleSize + x] = new Color(1f, 1f, 1f, 0.7f);
                         }
                         else
                         {
-                            pixels[y * 12 + x] = new Color(0f, 0f, 0f, 0f);
+                            pixels[y * ResizeHandleSize + x] = new Color(0f, 0f, 0f, 0f);
                         }
                     }
                 }
