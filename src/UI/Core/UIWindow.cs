@@ -724,7 +724,7 @@ namespace galdafen.UI.Core
                         }
                         else
                         {
-                            pixels[y * ResizeHandleSize + x] = new Color(0f, 0f, 0f, 0f);
+                            pixels[y * ResizeHandleSize + x] = Color.clear;
                         }
                     }
                 }
@@ -769,7 +769,7 @@ namespace galdafen.UI.Core
                         }
                         else
                         {
-                            pixels[y * width + x] = new Color(0f, 0f, 0f, 0f);
+                            pixels[y * width + x] = Color.clear;
                         }
                     }
                 }
@@ -809,7 +809,7 @@ namespace galdafen.UI.Core
                         }
                         else
                         {
-                            pixels[y * width + x] = new Color(0f, 0f, 0f, 0f);
+                            pixels[y * width + x] = Color.clear;
                         }
                     }
                 }
