@@ -106,9 +106,7 @@ namespace galdafen.Logging
             // Example: with the default at Warning and Debug stored for "Net", a new "net" logger
             // starts at Debug because lookups ignore case.
             LogLevel minimumLevel = _configuration.GetCategoryLogLevel(category);
-            ILogger logger = new BepInExLogger(_bepInExLogSource, category, minimumLevel);
-
-            return logger;
+            return new BepInExLogger(_bepInExLogSource, category, minimumLevel);
         }
 
         /// <summary>
