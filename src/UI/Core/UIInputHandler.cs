@@ -58,8 +58,8 @@ namespace galdafen.UI.Core
             CheckKeyBindings();
             
             // Ctrl+F key (show search window)
-            if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightControl)) &&
-                UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.F))
+            if ((Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) &&
+                Input.GetKeyDown(KeyCode.F))
             {
                 // Each step checks for null, so a missing manager, or a window that is absent or
                 // of another type, makes the shortcut do nothing.
@@ -75,8 +75,8 @@ namespace galdafen.UI.Core
             }
             
             // Ctrl+O key (show TextViewer window)
-            if ((UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightControl)) &&
-                UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.O))
+            if ((Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) &&
+                Input.GetKeyDown(KeyCode.O))
             {
                 if (UIManager.Instance != null)
                 {
@@ -89,15 +89,15 @@ namespace galdafen.UI.Core
             }
             
             // B key toggle with a cooldown to prevent double-toggling
-            if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.B))
+            if (Input.GetKeyDown(KeyCode.B))
             {
                 // The comparison is strictly greater than, so a press exactly 0.5 seconds after
                 // the last accepted one is still ignored.
-                if (UnityEngine.Time.time - _lastBKeyPressTime > B_KEY_COOLDOWN)
+                if (Time.time - _lastBKeyPressTime > B_KEY_COOLDOWN)
                 {
                     // Time.time does not change within a frame, so once this stamp is set, OnGUI
                     // finds a difference of 0 for the same press and rejects it.
-                    _lastBKeyPressTime = UnityEngine.Time.time;
+                    _lastBKeyPressTime = Time.time;
                     
                     // Only log at Verbose level to reduce noise
                     if (PluginBase._Instance?.CurrentLoggingLevel >= LoggingLevel.Verbose)
