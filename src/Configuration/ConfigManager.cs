@@ -6,7 +6,6 @@
  * initialized already, because SetGlobalMinimumLogLevel throws otherwise.
  */
 using System;
-using BepInEx;
 using BepInEx.Configuration;
 using galdafen.Logging;
 using UnityEngine;

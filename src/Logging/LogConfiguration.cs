@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using BepInEx;
 
 namespace galdafen.Logging
 {

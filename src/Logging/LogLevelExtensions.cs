@@ -2,7 +2,6 @@
  * Maps between LogLevel and the older LoggingLevel scale in both directions, collapsing several
  * LogLevel values onto one legacy value.
  */
-using System.Runtime.CompilerServices;
 
 namespace galdafen.Logging
 {

@@ -11,7 +11,6 @@
  */
 using System;
 using System.Collections.Generic;
-using BepInEx.Logging;
 using UnityEngine;
 
 namespace galdafen.UI.Core
